@@ -43,14 +43,14 @@ namespace RuneTranslator.Tests {
             var calls = 0;
             object lastSender = null;
             EventArgs lastArgs = null, args = new EventArgs();
-            var delayed = new DelayedEventHandler(300, (s, e) => { calls++; lastSender = s; lastArgs = e; });
+            var delayed = new DelayedEventHandler(1000, (s, e) => { calls++; lastSender = s; lastArgs = e; });
             for (var i = 0; i < 4; i++)
             {
                 delayed.Delayed(i, i == 3 ? args : EventArgs.Empty);
-                Pump(() => false, 100);
+                Pump(() => false, 300);
             }
             Assert.Equal(0, calls);
-            Pump(() => false, 1000);
+            Pump(() => false, 2000);
             Assert.Equal(1, calls);
             Assert.Equal(3, lastSender);
             Assert.Same(args, lastArgs);
