@@ -19,28 +19,28 @@ namespace RuneTranslator {
             this.strings.Clear();
             var table_start_bytes = new byte[4];
             this.binary = File.ReadAllBytes(file);
-            int gay_cheter = 0;
+            int start_byte_index = 0;
             // Bytes 12 to 15 hold a little-endian UInt32 where the string data starts; files
             // shorter than 16 bytes throw.
-            for (var bonk = 12; bonk < 16; bonk++)
+            for (var position = 12; position < 16; position++)
             {
-                table_start_bytes[gay_cheter] = this.binary[bonk];
-                gay_cheter++;
+                table_start_bytes[start_byte_index] = this.binary[position];
+                start_byte_index++;
             }
             var table_offset = BitConverter.ToUInt32(table_start_bytes, 0);
-            var strings_local_list = new List<byte>();
+            var current_string_bytes = new List<byte>();
             // Bytes after the last zero are dropped, since a string is only added when its
             // terminator is reached.
             for (var str_index = table_offset; str_index < this.binary.Length; str_index++)
             {
                 if (this.binary[str_index] == 0)
                 {
-                    this.strings.Add(Encoding.GetEncoding(encoding).GetString(strings_local_list.ToArray()));
-                    strings_local_list = new List<byte>();
+                    this.strings.Add(Encoding.GetEncoding(encoding).GetString(current_string_bytes.ToArray()));
+                    current_string_bytes = new List<byte>();
                 }
                 else
                 {
-                    strings_local_list.Add(this.binary[str_index]);
+                    current_string_bytes.Add(this.binary[str_index]);
                 }
             }
         }
